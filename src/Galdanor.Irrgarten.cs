@@ -71,4 +71,78 @@ namespace Galdanor.Irrgarten
             for (int i = 0; i < m_Data.Length; i++)  m_Data[i] = reader.ReadInt32();
         }
     }
+
+    /// <summary>
+    /// A block maze: rows of blocks, each row a BitLine whose set bits are wall blocks. The data
+    /// starts with the four ASCII bytes "rrib" and an Int32 row count, then holds the rows as
+    /// BitLine.WriteTo writes them.
+    /// </summary>
+    public class Irrgarten
+    {
+        /// <summary>
+        /// Edge length of one block in the bitmap, in pixels.
+        /// </summary>
+        private const int BlockSize = 10;
+
+        private System.Collections.Generic.List<BitLine> m_Lines = new System.Collections.Generic.List<BitLine>();
+
+        public Irrgarten(string fileName)
+        {
+            using (System.IO.FileStream stream = System.IO.File.OpenRead(fileName))
+            {
+                Read(stream);
+            }
+        }
+
+        public Irrgarten(System.IO.Stream stream)
+        {
+            Read(stream);
+        }
+
+        private void Read(System.IO.Stream stream)
+        {
+            System.IO.BinaryReader reader = new System.IO.BinaryReader(stream);
+            byte[] magic = reader.ReadBytes(4);
+            if (magic.Length < 4 || magic[0] != 'r' || magic[1] != 'r' || magic[2] != 'i' || magic[3] != 'b')
+            {
+                throw new System.IO.InvalidDataException("Die Daten sind kein Block-Irrgarten.");
+            }
+            int rowCount = reader.ReadInt32();
+            for (int i = 0; i < rowCount; i++)
+            {
+                BitLine line = new BitLine();
+                line.ReadFrom(reader);
+                m_Lines.Add(line);
+            }
+        }
+
+        /// <summary>
+        /// Draws each block as a 10 x 10 square, walls black and free blocks white. The bitmap is
+        /// as wide as the longest row.
+        /// </summary>
+        public System.Drawing.Bitmap CreateBitmap()
+        {
+            int width = 0;
+            foreach (BitLine line in m_Lines)
+            {
+                width = System.Math.Max(width, line.Count);
+            }
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width * BlockSize, m_Lines.Count * BlockSize);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                g.Clear(System.Drawing.Color.White);
+                for (int y = 0; y < m_Lines.Count; y++)
+                {
+                    for (int x = 0; x < m_Lines[y].Count; x++)
+                    {
+                        if (m_Lines[y][x])
+                        {
+                            g.FillRectangle(System.Drawing.Brushes.Black, x * BlockSize, y * BlockSize, BlockSize, BlockSize);
+                        }
+                    }
+                }
+            }
+            return bitmap;
+        }
+    }
 }

@@ -224,10 +224,34 @@ namespace Galdanor.Irrgarten.Solver
         #endregion
         #region private functions
 
+        /// <summary>
+        /// Beschreibt den geladenen Irrgarten: Bildgröße, Skalierungsfaktor, Start und Position
+        /// </summary>
         public string BuildInfoText()
         {
+            if (m_IrrImage == null)
+            {
+                return "Kein Irrgarten geladen.";
+            }
             string txt = string.Empty;
-
+            txt += string.Format("Bildgröße: {0} x {1} Pixel", m_IrrImage.Width, m_IrrImage.Height) + Environment.NewLine;
+            txt += string.Format("Skalierungsfaktor: {0:0.###}", m_ImageScaleFacor) + Environment.NewLine;
+            if (m_InitialPosition.IsEmpty)
+            {
+                txt += "Startposition: keine vorgegeben" + Environment.NewLine;
+            }
+            else
+            {
+                txt += string.Format("Startposition: {0}, {1}", m_InitialPosition.X, m_InitialPosition.Y) + Environment.NewLine;
+            }
+            if (m_State == GameState.NotStarted)
+            {
+                txt += "Aktuelle Position: noch nicht gesetzt";
+            }
+            else
+            {
+                txt += string.Format("Aktuelle Position: {0}, {1}", m_Position.X, m_Position.Y);
+            }
             return txt;
         }
         
@@ -457,7 +481,7 @@ namespace Galdanor.Irrgarten.Solver
 			{
 				for (int dy = -2; dy <= 2; dy++)
 				{
-					if (dx == 2 || dx == -2 && dx == 2 || dx == -2)
+					if ((dx == 2 || dx == -2) && (dy == 2 || dy == -2))
 					{
 						// Eckpunkte, erspart Flanken ;-)
 						continue;
@@ -502,7 +526,7 @@ namespace Galdanor.Irrgarten.Solver
 			{
 				for (int dy = -2; dy <= 2; dy++)
 				{
-					if (dx == 2 || dx == -2 && dx == 2 || dx == -2)
+					if ((dx == 2 || dx == -2) && (dy == 2 || dy == -2))
 					{
 						// Eckpunkte, erspart Flanken ;-)
 						continue;

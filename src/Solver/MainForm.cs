@@ -466,10 +466,10 @@ namespace Galdanor.Irrgarten.Solver
 				if (openFileDialogLoadImage.ShowDialog() != DialogResult.OK)
 					return;
 				
-				// The extension comparison is case-sensitive, so other casings load as block files
-				// only when the third filter, "Block-Irrgärten", is selected. Everything else is
-				// read as an image.
-				if (Path.GetExtension(openFileDialogLoadImage.FileName) == ".blockirr" || openFileDialogLoadImage.FilterIndex == 3)
+				// The extension is compared without regard to case, and under the third filter,
+				// "Block-Irrgärten", every file loads as a block maze. Everything else is read as an
+				// image.
+				if (string.Equals(Path.GetExtension(openFileDialogLoadImage.FileName), ".blockirr", StringComparison.OrdinalIgnoreCase) || openFileDialogLoadImage.FilterIndex == 3)
 				{
 					Irrgarten irr = new Irrgarten(openFileDialogLoadImage.FileName);
 					m_View.LoadIrrgarten(irr);
