@@ -7,15 +7,8 @@ namespace Galdanor.Irrgarten.Solver
 	/// </summary>
 	public class AboutDialog : Form
 	{
-		protected override void Dispose(bool disposing)
-		{
-			if(disposing && components != null)
-				components.Dispose();
-			base.Dispose(disposing);
-		}
 		#region Designer Generated Code
 
-		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.PictureBox pictureBoxAbout;
 		private System.Windows.Forms.Label labelTitle;
 		private System.Windows.Forms.TextBox textBoxInfo;
