@@ -1142,7 +1142,11 @@ namespace Galdanor.Irrgarten.Solver
                 return;
             }
 
-            LoadImage(irr.CreateBitmap(), null);
+            // LoadImage copies the bitmap, so it is disposed afterwards.
+            using (Bitmap bitmap = irr.CreateBitmap())
+            {
+                LoadImage(bitmap, null);
+            }
         }
 
         public void LoadImage(Image image)
@@ -1259,7 +1263,12 @@ namespace Galdanor.Irrgarten.Solver
                     }
                 }
             }
-            LoadImage(img, info);
+            // Each GetObject call gives a new object, and LoadImage copies it, so it is disposed
+            // afterwards.
+            using (img)
+            {
+                LoadImage(img, info);
+            }
         }
 
 		#endregion

@@ -476,9 +476,12 @@ namespace Galdanor.Irrgarten.Solver
 				}
 				else
 				{
-					// Image.FromFile keeps the file open as long as the image exists.
-					Image image = Image.FromFile(openFileDialogLoadImage.FileName);
-					m_View.LoadImage(image);
+					// Image.FromFile keeps the file open as long as the image exists, so the image
+					// is disposed once the view has copied it.
+					using (Image image = Image.FromFile(openFileDialogLoadImage.FileName))
+					{
+						m_View.LoadImage(image);
+					}
 				}
 			}
 			catch (Exception exc)
