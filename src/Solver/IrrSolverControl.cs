@@ -215,7 +215,7 @@ namespace Galdanor.Irrgarten.Solver
         /// <summary>
         /// Faktor, um IRR-Bilder auf 2000-Pixel-Seitenlänge zu skalieren
         /// </summary>
-        private double m_ImageScaleFacor;
+        private double m_ImageScaleFactor;
 
         private int m_KeyXPressed;
 
@@ -235,7 +235,7 @@ namespace Galdanor.Irrgarten.Solver
             }
             string txt = string.Empty;
             txt += string.Format("Bildgröße: {0} x {1} Pixel", m_IrrImage.Width, m_IrrImage.Height) + Environment.NewLine;
-            txt += string.Format("Skalierungsfaktor: {0:0.###}", m_ImageScaleFacor) + Environment.NewLine;
+            txt += string.Format("Skalierungsfaktor: {0:0.###}", m_ImageScaleFactor) + Environment.NewLine;
             if (m_InitialPosition.IsEmpty)
             {
                 txt += "Startposition: keine vorgegeben" + Environment.NewLine;
@@ -1179,18 +1179,18 @@ namespace Galdanor.Irrgarten.Solver
 
 			Size sz = image.Size;
 			int m = Math.Max(sz.Width, sz.Height);
-            m_ImageScaleFacor = 1.0;
+            m_ImageScaleFactor = 1.0;
 			// Images whose longer side is below 1000 or above 3000 pixels are rescaled to a longer
 			// side of 2000. Example: 500 x 400 gives factor 4.0 and becomes 2000 x 1600, while
 			// 1500 x 1200 is kept at factor 1.0. The wall test works in fixed pixel distances, so
 			// the maze needs a similar size in every case.
 			if (m < 1000 || m > 3000)
 			{
-                m_ImageScaleFacor = 2000.0 / m;
+                m_ImageScaleFactor = 2000.0 / m;
 			}
 
-			int w1 = (int) Math.Round(sz.Width * m_ImageScaleFacor);
-			int h1 = (int) Math.Round(sz.Height * m_ImageScaleFacor);
+			int w1 = (int) Math.Round(sz.Width * m_ImageScaleFactor);
+			int h1 = (int) Math.Round(sz.Height * m_ImageScaleFactor);
 
 			m_IrrImage = new Bitmap(w1, h1, PixelFormat.Format32bppArgb);
 
@@ -1217,10 +1217,10 @@ namespace Galdanor.Irrgarten.Solver
                     int y = info.StartPosition.Y;
                     // The start position from the load info is in source-image pixels, so it gets
                     // the same scale factor as the image.
-                    if (m_ImageScaleFacor != 1.0)
+                    if (m_ImageScaleFactor != 1.0)
                     {
-                        x = (int)Math.Round(x * m_ImageScaleFacor);
-                        y = (int)Math.Round(y * m_ImageScaleFacor);
+                        x = (int)Math.Round(x * m_ImageScaleFactor);
+                        y = (int)Math.Round(y * m_ImageScaleFactor);
                     }
 					m_InitialPosition = new Point(x, y);
                     m_Position = m_InitialPosition;
