@@ -1027,12 +1027,12 @@ namespace Galdanor.Irrgarten.Solver
 			Point toScreen = WorldToScreen(worldPosTo);
 
 			// oder sogar noch etwas größer
-			int top = Math.Min(fromScreen.X, toScreen.X) - 6;
-			int bottom = Math.Max(fromScreen.X, toScreen.X) + 6;
-			int left = Math.Min(fromScreen.Y, toScreen.Y) - 6;
-			int right = Math.Max(fromScreen.Y, toScreen.Y) + 6;
+			int left = Math.Min(fromScreen.X, toScreen.X) - 6;
+			int right = Math.Max(fromScreen.X, toScreen.X) + 6;
+			int top = Math.Min(fromScreen.Y, toScreen.Y) - 6;
+			int bottom = Math.Max(fromScreen.Y, toScreen.Y) + 6;
 
-			Rectangle r = new Rectangle(top, left, bottom - top + 1, right - left + 1);
+			Rectangle r = new Rectangle(left, top, right - left + 1, bottom - top + 1);
 			Invalidate(r);
 		}
 
