@@ -1090,7 +1090,7 @@ namespace Galdanor.Irrgarten.Solver
 			return IsValidImagePos(pt.X, pt.Y);
         }
 
-        private System.Drawing.Point TurnPointLeft(System.Drawing.Point pt)
+        private Point TurnPointLeft(Point pt)
         {
             if (pt.IsEmpty || m_IrrImage == null)
             {
@@ -1098,15 +1098,15 @@ namespace Galdanor.Irrgarten.Solver
             }
             // This runs after RotateFlip and reads the already rotated image size. Calling it
             // before the rotation would use the swapped dimensions.
-            return new System.Drawing.Point(pt.Y, m_IrrImage.Height - pt.X);
+            return new Point(pt.Y, m_IrrImage.Height - pt.X);
         }
-        private System.Drawing.Point TurnPointRight(System.Drawing.Point pt)
+        private Point TurnPointRight(Point pt)
         {
             if (pt.IsEmpty || m_IrrImage == null)
             {
                 return pt;
             }
-            return new System.Drawing.Point(m_IrrImage.Width - pt.Y, pt.X);
+            return new Point(m_IrrImage.Width - pt.Y, pt.X);
         }
 
         #endregion
